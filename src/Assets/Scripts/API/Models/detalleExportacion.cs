@@ -1,0 +1,15 @@
+/*
+ *	Filepath: Assets/Scripts/API/Models/detalleExportacion.cs 
+ *	Generator: nJsonCSharpGen
+ *	Version: 1.0.5
+ */
+
+using System;
+
+[Serializable]
+public class detalleExportacion
+{
+    public int id { get; set; }
+    private int idExportacion { get; set; }
+    private int idTransaccion { get; set; }
+}

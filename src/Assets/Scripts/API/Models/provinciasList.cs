@@ -1,0 +1,12 @@
+/*
+ *	Filepath: Assets/Scripts/API/Models/provinciasList.cs 
+ *	Generator: nJsonCSharpGen
+ *	Version: 1.0.5
+ */
+
+using System;
+using System.Collections.Generic;
+
+
+[Serializable]
+public class provinciasList: List<provincia> {}

@@ -1,0 +1,11 @@
+[System.Serializable]
+public class tipoPersonaResult
+{
+	public tipoPersonaResult()
+	{
+	}
+	
+	public int ErrorCode { get; set; }
+	public string ErrorMessage { get; set; }
+	public tipoPersona tipoPersona { get; set; }
+}

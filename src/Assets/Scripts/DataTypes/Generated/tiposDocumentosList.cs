@@ -1,0 +1,7 @@
+[System.Serializable]
+public class tiposDocumentosList: System.Collections.Generic.List<tipoDocumento>
+{
+	public tiposDocumentosList()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class tiposLoginList: System.Collections.Generic.List<tipoLogin>
+{
+	public tiposLoginList()
+	{
+	}
+}

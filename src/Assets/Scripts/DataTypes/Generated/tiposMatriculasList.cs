@@ -1,0 +1,7 @@
+[System.Serializable]
+public class tiposMatriculasList: System.Collections.Generic.List<tipoMatricula>
+{
+	public tiposMatriculasList()
+	{
+	}
+}

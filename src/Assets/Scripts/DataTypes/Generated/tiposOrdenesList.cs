@@ -1,0 +1,7 @@
+[System.Serializable]
+public class tiposOrdenesList: System.Collections.Generic.List<tipoOrden>
+{
+	public tiposOrdenesList()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class tiposPersonasList: System.Collections.Generic.List<tipoPersona>
+{
+	public tiposPersonasList()
+	{
+	}
+}

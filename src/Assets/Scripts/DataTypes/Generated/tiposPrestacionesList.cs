@@ -1,0 +1,7 @@
+[System.Serializable]
+public class tiposPrestacionesList: System.Collections.Generic.List<tipoPrestacion>
+{
+	public tiposPrestacionesList()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class tiposTransaccionesList: System.Collections.Generic.List<tipoTransaccion>
+{
+	public tiposTransaccionesList()
+	{
+	}
+}

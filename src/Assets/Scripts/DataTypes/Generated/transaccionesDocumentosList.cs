@@ -1,0 +1,7 @@
+[System.Serializable]
+public class transaccionesDocumentosList: System.Collections.Generic.List<transaccionDocumento>
+{
+	public transaccionesDocumentosList()
+	{
+	}
+}
