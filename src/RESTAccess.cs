@@ -32,7 +32,7 @@ public class RESTAccess : MonoBehaviour
         return _www;
     }
 
-    public WWW POST(string resource, string jsonString, Action<string> onComplete, Action<string> onError)
+    public WWW POST(string resource, string jsonString, Action<string> onComplete, Action<string> onError = null)
     {
         string targetURL = WebServiceURL + resource;
         UTF8Encoding encoding = new UTF8Encoding();

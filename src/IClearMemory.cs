@@ -1,0 +1,4 @@
+public interface IClearMemory
+{
+    void clearMemory();
+}

@@ -1,0 +1,61 @@
+extern alias service;
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Each test: a fresh service stand-in on a free loopback port, and the example's scene pointed at it.
+public abstract class Prueba : IDisposable
+{
+    readonly WebApplication servicio;
+    protected readonly string carpeta;
+
+    protected Prueba()
+    {
+        servicio = service::Program.Build(new[] { "--urls", "http://127.0.0.1:0" });
+        servicio.Start();
+        carpeta = Directory.CreateTempSubdirectory("rio4-").FullName;
+        Environment.SetEnvironmentVariable("HOME", carpeta);
+        Scene.Build(servicio.Urls.First() + "/Rio4WCF", carpeta);
+        Engine.RunUntilIdle();
+    }
+
+    public void Dispose()
+    {
+        servicio.StopAsync().Wait();
+        Directory.Delete(carpeta, true);
+    }
+
+    // The user's actions, as the example takes them; the answer of the last one.
+    protected static string Do(params string[] acciones)
+    {
+        string respuesta = string.Empty;
+        foreach (string accion in acciones) respuesta = Player.Do(accion);
+        return respuesta;
+    }
+
+    protected static void Ingresar(string usuario)
+    {
+        Do("type Login/txtUsuario " + usuario, "type Login/txtContraseña rio4", "call Authentication.btnIngresar_click");
+    }
+
+    protected static T En<T>(string path) where T : Component
+    {
+        return Player.Find(path).GetComponent<T>();
+    }
+
+    protected static bool Visible(string path)
+    {
+        Transform t = Player.Find(path);
+        return t != null && t.gameObject.activeInHierarchy;
+    }
+
+    protected static string Texto(string path)
+    {
+        Transform t = Player.Find(path);
+        return t.GetComponent<InputField>() != null ? t.GetComponent<InputField>().text : t.GetComponent<Text>().text;
+    }
+}
