@@ -78,7 +78,7 @@ public class menuControl : MonoBehaviour
 
         if (_auth.isSupervisor())
         {
-            _mnu = "mnuAuditoria";
+            _mnu = "mnuFull";
         }
 
         if (_auth.isColegio())
@@ -123,6 +123,7 @@ public class menuControl : MonoBehaviour
                 pnlExportacion_click();
                 break;
             case "logout":
+                _lastSelectedOption = string.Empty;
                 hideAll();
                 _auth.Logout();
                 break;

@@ -37,6 +37,23 @@ public abstract class Prueba : IDisposable
         return respuesta;
     }
 
+    // What the actions logged (Debug.Log writes to the error stream).
+    protected static string Registro(params string[] acciones)
+    {
+        TextWriter previo = Console.Error;
+        var registro = new StringWriter();
+        Console.SetError(registro);
+        try
+        {
+            Do(acciones);
+        }
+        finally
+        {
+            Console.SetError(previo);
+        }
+        return registro.ToString();
+    }
+
     protected static void Ingresar(string usuario)
     {
         Do("type Login/txtUsuario " + usuario, "type Login/txtContraseña rio4", "call Authentication.btnIngresar_click");
