@@ -128,6 +128,6 @@ public static class Player
         RawImage raw = g.GetComponent<RawImage>();
         if (raw != null && raw.texture != null) return "picture " + raw.texture.width + "x" + raw.texture.height;
         if (g.GetComponent<Button>() != null) return "(button)";
-        return null;
+        return g.name.StartsWith("pnl") ? string.Empty : null;
     }
 }

@@ -172,7 +172,7 @@ public static class Scene
     static GameObject Place(GameObject panel, string name, string owner)
     {
         string within;
-        if (!inside.TryGetValue(owner + "." + name, out within) && !inside.TryGetValue(name, out within) && !name.StartsWith("pnl"))
+        if (!inside.TryGetValue(owner + "." + name, out within) && !inside.TryGetValue(name, out within) && owner == "IngresoOrden" && !name.StartsWith("pnl"))
         {
             if (name.EndsWith("Credencial")) within = "pnlIdentificacionCredencial";
             if (name.EndsWith("TipoNroDocumento")) within = "pnlIdentificacionTipoNroDocumento";

@@ -27,6 +27,7 @@ namespace UnityEngine
         {
             var map = new Dictionary<object, object>();
             GameObject copy = CopyTree(original, map);
+            copy.name = original.name + "(Clone)";
             foreach (Component c in map.Values.OfType<Component>())
             {
                 for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
