@@ -47,7 +47,7 @@ public class OrdenConsulta : MonoBehaviour
         txtSexo.text = _ordenResult.afiliado.sexo == 'M' ? "MASCULINO" : "FEMENINO";
         txtEntidad.text = _ordenResult.entidad.razonSocial;
         string dataFecha = _ordenResult.fecha.Substring(6, 2) + "/" + _ordenResult.fecha.Substring(4, 2) + "/"
-             + _ordenResult.fecha.Substring(0, 2) + " " + _ordenResult.hora.Substring(0, 2) + ":" + _ordenResult.hora.Substring(2, 2);
+             + _ordenResult.fecha.Substring(2, 2) + " " + _ordenResult.hora.Substring(0, 2) + ":" + _ordenResult.hora.Substring(2, 2);
 
         txtfechaHora.text = dataFecha;
         txtMedico.text = _ordenResult.medicoEfector.apellido + ", " + _ordenResult.medicoEfector.nombre;

@@ -317,7 +317,7 @@ public class Auditoria : MonoBehaviour, IClearMemory
 
 		string fechaHora = ordenResult.fecha.Substring (6, 2) + "/" +
 			ordenResult.fecha.Substring (4, 2) + "/" +
-			ordenResult.fecha.Substring (0, 2) + " " +
+			ordenResult.fecha.Substring (2, 2) + " " +
 			ordenResult.hora.Substring (0, 2) + ":" +
 			ordenResult.hora.Substring(2, 2);
 		Text lblFechaHora = rt.transform.Find("FechaHora").GetComponent<Text> ();
