@@ -748,7 +748,7 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 			cboDocumentos.enabled = false;
 		}
 
-		if (this._currentDocumento == 0)
+		if (this._currentDocumento <= 0)
 		{
 			_imageFrente.sprite = null;
 			_imageDorso.sprite = null;
