@@ -463,6 +463,7 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
             else
             {
                 pnlNext.setOrden(_ordenResult);
+                pnlNext.pnlCaller = pnlActual;
                 pnlNext.EnterForm(false);
             }
         }
