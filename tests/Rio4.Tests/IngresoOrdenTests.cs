@@ -234,4 +234,20 @@ public class IngresoOrdenTests : Prueba
         Do("type " + Doc + "txtCSC 456", "call IngresoOrden.btnSiguiente_click");
         Assert.True(Visible("IngresoOrden2"));
     }
+
+    [Fact]
+    public void Tras_reimprimir_una_orden_la_orden_nueva_deja_atras_el_paso_dos()
+    {
+        Do("click menuPanel/mnuFull/auditoria", "call Auditoria.btnBuscar_click", "click Auditoria/pnlContainer/row(Clone)/FilaSelected/Edit",
+           "call VisualizarOrden.btnReimprimirOriginal", "call IngresoOrden3.NuevaOrden_click", "call VisualizarOrden.btnBack", "click menuPanel/mnuFull/ordenDeConsulta");
+        PorDni("20111222");
+        Do("call IngresoOrden.btnSiguiente_click");
+        Elegir("IngresoOrden2/uiddMedicosEfectores", "gomez");
+        Prestacion("420101");
+        Do("call IngresoOrden2.btnAutorizar_click");
+
+        Assert.True(Visible("IngresoOrden3"));
+        Assert.False(Visible("IngresoOrden2"));
+        Assert.Equal("Nueva Orden", Texto("IngresoOrden3/btnNuevaOrden"));
+    }
 }

@@ -54,6 +54,16 @@ public abstract class Prueba : IDisposable
         return registro.ToString();
     }
 
+    // Setup straight through the service, as another client would.
+    protected static string Servicio(string path, string json)
+    {
+        using (var client = new System.Net.Http.HttpClient())
+        {
+            var content = new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "text/json");
+            return client.PostAsync(Scene.MainScreen.GetComponent<RESTAccess>().WebServiceURL + path, content).Result.Content.ReadAsStringAsync().Result;
+        }
+    }
+
     protected static void Ingresar(string usuario)
     {
         Do("type Login/txtUsuario " + usuario, "type Login/txtContraseña rio4", "call Authentication.btnIngresar_click");
@@ -73,6 +83,7 @@ public abstract class Prueba : IDisposable
     protected static string Texto(string path)
     {
         Transform t = Player.Find(path);
+        if (t.GetComponent<Dropdown>() != null) return t.GetComponent<Dropdown>().captionText.text;
         return t.GetComponent<InputField>() != null ? t.GetComponent<InputField>().text : t.GetComponent<Text>().text;
     }
 }
