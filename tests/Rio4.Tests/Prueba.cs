@@ -19,6 +19,7 @@ public abstract class Prueba : IDisposable
         servicio.Start();
         carpeta = Directory.CreateTempSubdirectory("rio4-").FullName;
         Environment.SetEnvironmentVariable("HOME", carpeta);
+        Directory.CreateDirectory(Path.Combine(carpeta, "Desktop"));
         Scene.Build(servicio.Urls.First() + "/Rio4WCF", carpeta);
         Engine.RunUntilIdle();
     }
