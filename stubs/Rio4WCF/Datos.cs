@@ -322,36 +322,23 @@ public class Datos
         };
     }
 
-    // One row per prestación of the order.
+    // One row per prestación of the order: the order's answer, with the barcode digits and that prestación.
     public IEnumerable<ordenExport> Renglones(Orden o)
     {
         ordenResult r = Resultado(o);
-        return r.ordenDetail.Select(i => new ordenExport
+        return r.ordenDetail.Select(i =>
         {
-            id = r.id,
-            entidad = r.entidad,
-            afiliado = r.afiliado,
-            medicoPrescriptor = r.medicoPrescriptor,
-            medicoEfector = r.medicoEfector,
-            tipoTransaccion = r.tipoTransaccion,
-            estadoTransaccion = r.estadoTransaccion,
-            tipoOrden = tiposOrdenes.Find(t => t.id == o.idTipoOrden),
-            obraSocial = r.afiliado.obraSocial,
-            mensajeSistema = r.mensajeSistema,
-            nroPreautorizacion = r.nroPreautorizacion,
-            nroAutorizacionInterno = r.nroAutorizacionInterno,
-            nroAutorizacionObraSocial = r.nroAutorizacionObraSocial,
-            codigoBarras = Digitos(o),
-            pathArchivoScaneadoFrente = string.Empty,
-            pathArchivoScaneadoDorso = string.Empty,
-            codigoPrestacion = i.prestacion.codigoPrestacion,
-            cantidad = i.cantidad,
-            arancel = i.arancel,
-            porcentajeCoseguro = i.prestacion.porcentajeCoseguro,
-            porcentajeIncremento = i.prestacion.porcentajeIncremento,
-            gravado = o.gravada == 'S',
-            fecha = r.fecha,
-            hora = r.hora,
+            ordenExport e = JsonConvert.DeserializeObject<ordenExport>(JsonConvert.SerializeObject(r));
+            e.tipoOrden = tiposOrdenes.Find(t => t.id == o.idTipoOrden);
+            e.obraSocial = r.afiliado.obraSocial;
+            e.codigoBarras = Digitos(o);
+            e.codigoPrestacion = i.prestacion.codigoPrestacion;
+            e.cantidad = i.cantidad;
+            e.arancel = i.arancel;
+            e.porcentajeCoseguro = i.prestacion.porcentajeCoseguro;
+            e.porcentajeIncremento = i.prestacion.porcentajeIncremento;
+            e.gravado = o.gravada == 'S';
+            return e;
         });
     }
 

@@ -51,8 +51,6 @@ namespace UnityEngine
         public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f); } }
-
-        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
     public struct Color32
@@ -69,7 +67,7 @@ namespace UnityEngine
         public static float Round(float f) { return (float)Math.Round(f); }
     }
 
-    public enum KeyCode { None, Tab, LeftShift, RightShift, Return, KeypadEnter, DownArrow, UpArrow, Escape }
+    public enum KeyCode { Tab, LeftShift, RightShift, Return, KeypadEnter, DownArrow }
 
     // Keys are set by the host: down (and held) for one frame, up in the next.
     public static class Input

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -87,5 +88,21 @@ public class AutenticacionTests : Prueba
         Assert.Equal("txtUsuario", EventSystem.current.currentSelectedGameObject.name);
         Do("key LeftShift Tab");
         Assert.Equal("txtContraseña", EventSystem.current.currentSelectedGameObject.name);
+    }
+
+    [Fact]
+    public void Tab_desde_un_desplegable_de_busqueda_enfoca_el_campo_del_siguiente()
+    {
+        Ingresar("sanmartin");
+        Do("click menuPanel/mnuFull/ordenDeConsulta", "type IngresoOrden/pnlIdentificacionTipoNroDocumento/txtDocumentoTipoNroDocumento 20111222",
+           "call IngresoOrden.BuscarTipoNroDocumento_click", "call IngresoOrden.btnSiguiente_click");
+        IngresoOrden2 paso2 = Scene.Get<IngresoOrden2>();
+        paso2.pnlActual.AddComponent<TabHandler>()._childs = new List<GameObject> { paso2.uiddMedicosPrescriptores.gameObject, paso2.uiddMedicosEfectores.gameObject, paso2.txtCodigoPreautorizacion.gameObject };
+        Engine.RunUntilIdle();
+        Do("type IngresoOrden2/uiddMedicosPrescriptores/InputField ", "key Tab");
+
+        Assert.Same(Player.Find("IngresoOrden2/uiddMedicosEfectores/InputField").gameObject, EventSystem.current.currentSelectedGameObject);
+        Do("key Tab");
+        Assert.Equal("txtCodigoPreautorizacion", EventSystem.current.currentSelectedGameObject.name);
     }
 }
