@@ -16,6 +16,9 @@ public static class Scene
     static Dictionary<Type, MonoBehaviour> scripts;
     static readonly MethodInfo addComponent = typeof(GameObject).GetMethod("AddComponent");
 
+    // An export's data, in a listed export and in the header of the one being made.
+    static readonly string[] datosExportacion = { "txtFechaHora", "txtUsuario", "txtDesdeFecha", "txtHastaFecha", "txtNroOrdenDesde", "txtNroOrdenHasta", "txtEstado", "txtEntidad", "txtMedico", "txtObraSocial", "txtCantidad" };
+
     // The children the scripts look up by name in a field's object (buttons end in Edit, Remove or Select).
     static readonly Dictionary<string, string[]> named = new Dictionary<string, string[]>
     {
@@ -25,8 +28,8 @@ public static class Scene
         ["OrdenConsulta.row"] = new[] { "Codigo", "Descripcion", "Precio" },
         ["Historial.row"] = new[] { "FechaHora", "Descripcion", "Estado" },
         ["ExportacionNew.prefabResumen"] = new[] { "lblObraSocial", "lblCantidad" },
-        ["ExportacionNew.prefabExportacion"] = new[] { "txtFechaHora", "txtUsuario", "txtDesdeFecha", "txtHastaFecha", "txtNroOrdenDesde", "txtNroOrdenHasta", "txtEstado", "txtEntidad", "txtMedico", "txtObraSocial", "txtCantidad" },
-        ["ExportacionNew.containerDatosExportacion"] = new[] { "txtFechaHora", "txtUsuario", "txtDesdeFecha", "txtHastaFecha", "txtNroOrdenDesde", "txtNroOrdenHasta", "txtEstado", "txtEntidad", "txtMedico", "txtObraSocial", "txtCantidad" },
+        ["ExportacionNew.prefabExportacion"] = datosExportacion,
+        ["ExportacionNew.containerDatosExportacion"] = datosExportacion,
     };
 
     // Fields whose object stands inside another field's object.
