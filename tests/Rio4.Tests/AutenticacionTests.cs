@@ -56,6 +56,9 @@ public class AutenticacionTests : Prueba
         Assert.True(Visible("IngresoOrden"));
         Assert.False(Visible("Auditoria"));
         Assert.Equal(menu._unselectedColor, En<Image>("menuPanel/mnuFull/auditoria/Light").color);
+        Do("call IngresoOrden.Back_click");
+        Assert.True(Visible("Inicio"));
+        Assert.Equal(menu._unselectedColor, En<Image>("menuPanel/mnuFull/ordenDeConsulta/Light").color);
 
         Do("click menuPanel/mnuFull/logout");
         Assert.True(Visible("Login"));
