@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Player
@@ -113,7 +114,27 @@ public static class Player
         }
     }
 
+    // What the object shows, then the marks: a colour a script set (white and black are plain), the focus, the state its Animator plays.
     static string Shown(GameObject g)
+    {
+        string shown = Content(g), marks = string.Empty;
+        Graphic graphic = g.GetComponent<Graphic>();
+        if (graphic != null && !graphic.color.Equals(Color.white) && !graphic.color.Equals(Color.black)) marks += " (" + Named(graphic.color) + ")";
+        if (EventSystem.current.currentSelectedGameObject == g) marks += " (focused)";
+        Animator animator = g.GetComponent<Animator>();
+        if (animator != null && animator.currentState != null) marks += " (plays " + animator.currentState + ")";
+        return marks.Length == 0 ? shown : shown + marks;
+    }
+
+    static string Named(Color c)
+    {
+        if (c.Equals(Color.red)) return "red";
+        if (c.Equals(Color.blue)) return "blue";
+        if (c.Equals(Color.gray)) return "gray";
+        return Math.Round(c.r * 255) + "," + Math.Round(c.g * 255) + "," + Math.Round(c.b * 255);
+    }
+
+    static string Content(GameObject g)
     {
         InputField field = g.GetComponent<InputField>();
         if (field != null) return field.text + (field.IsInteractable() ? "" : " (locked)");

@@ -136,8 +136,22 @@ public static class Scene
         visualizar.cboEstado.onValueChanged.AddListener(visualizar.cboEstadosChange);
         visualizar.chkExportacion.onValueChanged.AddListener(on => visualizar.onChkExportada());
         foreach (string option in new[] { "SELECCIONE", "SI", "NO" }) Get<IngresoOrden2>().chkIVA.options.Add(new Dropdown.OptionData(option));
+        Tabs(ingreso, ingreso.pnlIdentificacionTipoNroDocumento);
+        Tabs(ingreso, ingreso.pnlIdentificacionCredencial);
+        Tabs(Get<IngresoOrden2>(), panels[typeof(IngresoOrden2)], "txtApellido", "txtNombre", "txtObraSocial", "txtPlanObraSocial");
+        Tabs(Get<Auditoria>(), panels[typeof(Auditoria)]);
+        Tabs(Get<ExportacionNew>(), panels[typeof(ExportacionNew)]);
 
         foreach (GameObject panel in panels.Values.Concat(new[] { inicio, menuPanel, mnuDisabled })) panel.SetActive(false);
+    }
+
+    // A form's tab order: the input fields, search drop-downs and drop-downs the script declares in that panel, in its order, but those left out.
+    static void Tabs(MonoBehaviour script, GameObject panel, params string[] leftOut)
+    {
+        panel.AddComponent<TabHandler>()._childs = script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly)
+            .Select(f => f.GetValue(script) as Component)
+            .Where(c => (c is InputField || c is UIDropDownSearch || c is Dropdown) && c.transform.parent == panel.transform && !leftOut.Contains(c.name))
+            .Select(c => c.gameObject).ToList();
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -292,7 +292,8 @@ namespace UnityEngine
             EventSystems.EventSystem.current = new EventSystems.EventSystem();
         }
 
-        public static bool pending { get { return coroutines.Count > 0 || Input.pending; } }
+        // A behaviour shown but not started yet starts in the next frame, as in Unity.
+        public static bool pending { get { return coroutines.Count > 0 || Input.pending || behaviours.Any(b => !b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy); } }
 
         public static void Frame()
         {
@@ -310,7 +311,7 @@ namespace UnityEngine
             }
         }
 
-        // Runs frames until no request or coroutine is pending; false when the time limit passed first.
+        // Runs frames until no request, coroutine or Start is pending; false when the time limit passed first.
         public static bool RunUntilIdle(double seconds = 20)
         {
             Stopwatch clock = Stopwatch.StartNew();

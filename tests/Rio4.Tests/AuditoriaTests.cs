@@ -41,6 +41,7 @@ public class AuditoriaTests : Prueba
         Assert.Equal("01/12/26 09:30", Texto(Fila + "[2]/FechaHora"));
         Assert.Equal(new Color32(0, 170, 80, 255), En<Text>(Fila + "[2]/Estado").color);
         Assert.Equal(Color.blue, En<Text>(Fila + "[1]/Estado").color);
+        Assert.Contains("Estado: AUDITADA (0,170,80)", Do("show"));
         Do("call Auditoria.btnAtras_click");
         Assert.Equal(10, Filas());
         Assert.Equal(Color.gray, En<Text>(Fila + "[0]/Estado").color);
@@ -64,6 +65,7 @@ public class AuditoriaTests : Prueba
         Do("click menuPanel/mnuColegio/auditoria", "type Auditoria/txtFechaDesde 31022026", "call Auditoria.btnBuscar_click");
 
         Assert.Equal(Color.red, En<Text>("Auditoria/lblFechaDesde").color);
+        Assert.Contains("  lblFechaDesde: (red)", Do("show"));
         Assert.Equal(0, Filas());
     }
 

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -30,6 +29,7 @@ public class AutenticacionTests : Prueba
         Do("type Login/txtUsuario colegio", "type Login/txtContraseña otra", "key Return");
 
         Assert.Equal("WrongLogin", En<Animator>("Login/Panel").currentState);
+        Assert.Contains("  Panel: (plays WrongLogin)\n  txtUsuario: colegio\n  txtContraseña: otra (focused)\n", Do("show").Replace("\r", ""));
         Assert.True(Visible("Login"));
         Assert.False(Visible("menuPanel"));
     }
@@ -99,9 +99,6 @@ public class AutenticacionTests : Prueba
         Ingresar("sanmartin");
         Do("click menuPanel/mnuFull/ordenDeConsulta", "type IngresoOrden/pnlIdentificacionTipoNroDocumento/txtDocumentoTipoNroDocumento 20111222",
            "call IngresoOrden.BuscarTipoNroDocumento_click", "call IngresoOrden.btnSiguiente_click");
-        IngresoOrden2 paso2 = Scene.Get<IngresoOrden2>();
-        paso2.pnlActual.AddComponent<TabHandler>()._childs = new List<GameObject> { paso2.uiddMedicosPrescriptores.gameObject, paso2.uiddMedicosEfectores.gameObject, paso2.txtCodigoPreautorizacion.gameObject };
-        Engine.RunUntilIdle();
         Do("type IngresoOrden2/uiddMedicosPrescriptores/InputField ", "key Tab");
 
         Assert.Same(Player.Find("IngresoOrden2/uiddMedicosEfectores/InputField").gameObject, EventSystem.current.currentSelectedGameObject);
