@@ -293,12 +293,14 @@ namespace UnityEngine
         }
 
         // A behaviour shown but not started yet starts in the next frame, as in Unity.
-        public static bool pending { get { return coroutines.Count > 0 || Input.pending || behaviours.Any(b => !b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy); } }
+        public static bool pending { get { return coroutines.Count > 0 || Input.pending || behaviours.Any(b => !b.started && Running(b)); } }
+
+        static bool Running(MonoBehaviour b) { return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy; }
 
         public static void Frame()
         {
             Input.NextFrame();
-            List<MonoBehaviour> running = behaviours.Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy).ToList();
+            List<MonoBehaviour> running = behaviours.Where(Running).ToList();
             foreach (MonoBehaviour b in running.Where(b => !b.started))
             {
                 b.started = true;
