@@ -130,6 +130,7 @@ public static class Scene
         Child(ingreso.pnlIdentificacionTipoNroDocumento, "txtCSC").AddComponent<InputField>();
         Child(ingreso.pnlIdentificacionTipoNroDocumento, "lblCsc").AddComponent<Text>();
         Child(ingreso.pnlIdentificacionCredencial, "txtCSC2").AddComponent<InputField>();
+        Child(ingreso.pnlIdentificacionCredencial, "lblCsc").AddComponent<Text>();
         Child(panels[typeof(Auditoria)], "txtPaginaActual").AddComponent<InputField>();
         Child(visualizar.pnlActual, "txtObservaciones").AddComponent<InputField>();
         ((Dropdown)Control(Child(visualizar.pnlActual, "cboDocumentos"), typeof(Dropdown))).onValueChanged.AddListener(visualizar.cboDocumentosChange);

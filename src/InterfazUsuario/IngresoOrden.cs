@@ -404,9 +404,9 @@ public class IngresoOrden : MonoBehaviour, IClearMemory
             _afiliado.cuil = txtCuitCredencial.text;
             _afiliado.csc = pnlIdentificacionCredencial.transform.Find("txtCSC2").GetComponent<InputField>().text;
             DateTime fecha = DateTime.Now;
-            if (txtFechaNacimientoCredencial.text != string.Empty) { fecha = DateTime.ParseExact(txtFechaNacimientoCredencial.text, "dd/MM/yyyy", CultureInfo.InvariantCulture); _afiliado.fechaNacimiento = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
-            if (txtVigenciaDesdeCredencial.text != string.Empty) { fecha = DateTime.ParseExact(txtVigenciaDesdeCredencial.text, "dd/MM/yyyy", CultureInfo.InvariantCulture); _afiliado.vigenciaDesde = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
-            if (txtVigenciaHastaCredencial.text != string.Empty) { fecha = DateTime.ParseExact(txtVigenciaHastaCredencial.text, "dd/MM/yyyy", CultureInfo.InvariantCulture); _afiliado.vigenciaHasta = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+            if (DateTime.TryParseExact(txtFechaNacimientoCredencial.text, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fecha)) { _afiliado.fechaNacimiento = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+            if (DateTime.TryParseExact(txtVigenciaDesdeCredencial.text, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fecha)) { _afiliado.vigenciaDesde = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+            if (DateTime.TryParseExact(txtVigenciaHastaCredencial.text, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fecha)) { _afiliado.vigenciaHasta = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
             _afiliado.numeroDocumento = txtDocumentoCredencial.text;
             _afiliado.credencial = txtCredencialCredencial.text;
             _afiliado.nroOrden = txtNroOrdenCredencial.text;
@@ -432,12 +432,12 @@ public class IngresoOrden : MonoBehaviour, IClearMemory
             _afiliado.cuil = txtCuitTipoNroDocumento.text;
             _afiliado.csc = pnlIdentificacionTipoNroDocumento.transform.Find("txtCSC").GetComponent<InputField>().text;
             DateTime fecha = DateTime.Now;
-            if (txtFechaNacimientoTipoNroDocumento.text != string.Empty) { fecha = DateTime.ParseExact(txtFechaNacimientoTipoNroDocumento.text, "dd/MM/yyyy", CultureInfo.InvariantCulture); _afiliado.fechaNacimiento = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+            if (DateTime.TryParseExact(txtFechaNacimientoTipoNroDocumento.text, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fecha)) { _afiliado.fechaNacimiento = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
             _afiliado.numeroDocumento = txtDocumentoTipoNroDocumento.text;
             _afiliado.credencial = txtCredencialTipoNroDocumento.text;
             _afiliado.nroOrden = txtNroOrdenTipoNroDocumento.text;
-            if (txtVigenciaDesdeTipoNroDocumento.text != string.Empty) { fecha = DateTime.ParseExact(txtVigenciaDesdeTipoNroDocumento.text, "dd/MM/yyyy", CultureInfo.InvariantCulture); _afiliado.vigenciaDesde = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
-            if (txtVigenciaHastaTipoNroDocumento.text != string.Empty) { fecha = DateTime.ParseExact(txtVigenciaHastaTipoNroDocumento.text, "dd/MM/yyyy", CultureInfo.InvariantCulture); _afiliado.vigenciaHasta = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+            if (DateTime.TryParseExact(txtVigenciaDesdeTipoNroDocumento.text, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fecha)) { _afiliado.vigenciaDesde = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+            if (DateTime.TryParseExact(txtVigenciaHastaTipoNroDocumento.text, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out fecha)) { _afiliado.vigenciaHasta = fecha.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
             _afiliado.activo = true;
 
             if (uiddObraSocialTipoNroDocumento.getId() != -1) { _afiliado.obraSocial = new obraSocial(); _afiliado.obraSocial.id = uiddObraSocialTipoNroDocumento.getId(); _afiliado.obraSocial.nombre = uiddObraSocialTipoNroDocumento.getText(); } else { _afiliado.obraSocial = new obraSocial(); }
@@ -458,9 +458,9 @@ public class IngresoOrden : MonoBehaviour, IClearMemory
             if (_afiliado.nombre == string.Empty) { lblNombreCredencial.color = Color.red; returnvalue = false; } else { lblNombreCredencial.color = Color.black; }
             if (_afiliado.credencial == string.Empty) { lblCredencialCredencial.color = Color.red; returnvalue = false; } else { lblCredencialCredencial.color = Color.black; }
             if (_afiliado.numeroDocumento == string.Empty) { lblDocumentoCredencial.color = Color.red; returnvalue = false; } else { lblDocumentoCredencial.color = Color.black; }
-            if (uiddObraSocialTipoNroDocumento.getId() == 155)
+            if (uiddObraSocialCredencial.getId() == 155)
             {
-                if (_afiliado.csc == "000" || _afiliado.csc == string.Empty) { pnlIdentificacionTipoNroDocumento.transform.Find("lblCsc").GetComponent<Text>().color = Color.red; returnvalue = false; } else { pnlIdentificacionTipoNroDocumento.transform.Find("lblCsc").GetComponent<Text>().color = Color.black; }
+                if (_afiliado.csc == "000" || _afiliado.csc == string.Empty) { pnlIdentificacionCredencial.transform.Find("lblCsc").GetComponent<Text>().color = Color.red; returnvalue = false; } else { pnlIdentificacionCredencial.transform.Find("lblCsc").GetComponent<Text>().color = Color.black; }
             }
 
             DateTime returnFecha;

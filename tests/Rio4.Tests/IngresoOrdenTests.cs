@@ -95,7 +95,10 @@ public class IngresoOrdenTests : Prueba
         Do("type " + Doc + "txtVigenciaDesdeTipoNroDocumento 01012025");
         Elegir(Doc + "uiddObraSocialTipoNroDocumento", "osep");
         Elegir(Doc + "uiddPlanTipoNroDocumento", "joven");
-        Do("call IngresoOrden.btnSiguiente_click");
+        Do("type " + Doc + "txtFechaNacimientoTipoNroDocumento 30021985", "call IngresoOrden.btnSiguiente_click");
+        Assert.Equal(Color.red, En<Text>(Doc + "lblFechaNacimientoTipoNroDocumento").color);
+        Assert.Equal(Color.black, En<Text>(Doc + "lblApellidoTipoNroDocumento").color);
+        Do("type " + Doc + "txtFechaNacimientoTipoNroDocumento 02031985", "call IngresoOrden.btnSiguiente_click");
 
         Assert.True(Visible("IngresoOrden2"));
         Assert.Equal("RUIZ", Texto("IngresoOrden2/txtApellido"));
@@ -224,6 +227,12 @@ public class IngresoOrdenTests : Prueba
     [Fact]
     public void OSDE_pide_su_CSC()
     {
+        Do("call IngresoOrden.Credencial_click", "type " + Cred + "txtCredencialCredencial 61234567", "type " + Cred + "txtNroOrdenCredencial 01", "key Return",
+           "call IngresoOrden.btnSiguiente_click");
+        Assert.Equal(Color.red, En<Text>(Cred + "lblCsc").color);
+        Assert.False(Visible("IngresoOrden2"));
+
+        Do("call IngresoOrden.TipoNroDocumento_click");
         PorDni("30555666");
         Assert.True(En<InputField>(Doc + "txtCSC").IsInteractable());
 
