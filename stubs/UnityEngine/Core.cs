@@ -269,6 +269,11 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.coroutines.RemoveAll(c => c.owner == this);
+        }
+
         public static void print(object message)
         {
             Debug.Log(message);
@@ -309,7 +314,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in running) Call(b, "Update");
             foreach (Coroutine c in coroutines.ToList())
             {
-                if (!Step(c)) coroutines.Remove(c);
+                if (coroutines.Contains(c) && !Step(c)) coroutines.Remove(c);
             }
         }
 

@@ -86,7 +86,8 @@ public class AuditoriaTests : Prueba
     public void La_orden_escaneada_se_revisa_se_audita_y_se_imprime()
     {
         Abrir("colegio", "100002");
-        Assert.Equal(120, Scene.Get<VisualizarOrden>()._imageFrente.sprite.texture.width);
+        Texture2D frente = Scene.Get<VisualizarOrden>()._imageFrente.sprite.texture;
+        Assert.Equal(120, frente.width);
         Assert.Equal(100, Scene.Get<VisualizarOrden>()._imageDorso.sprite.texture.width);
         Assert.Equal("LOPEZ, CARLOS", Texto("VisualizarOrden/txtAfiliado1"));
         Assert.Equal("03/12/26 11:15", Texto("VisualizarOrden/pnlInfo/txtfechaHora"));
@@ -108,6 +109,8 @@ public class AuditoriaTests : Prueba
         Assert.Equal(new Color32(0, 170, 80, 255), En<Text>(Fila + "/Estado").color);
 
         Do("click " + Fila + "/FilaSelected/Edit");
+        Assert.False((bool)frente);
+        Assert.Equal(120, Scene.Get<VisualizarOrden>()._imageFrente.sprite.texture.width);
         Assert.Equal("AUDITADA", Texto("VisualizarOrden/cboEstado"));
         Assert.Equal("AUDITADA", Texto("VisualizarOrden/pnlHistoria/pnlContainer/row(Clone)[2]/Estado"));
         Assert.Equal("COLEGIO MEDICO", Texto("VisualizarOrden/pnlHistoria/pnlContainer/row(Clone)[2]/Descripcion"));
@@ -168,7 +171,7 @@ public class AuditoriaTests : Prueba
     }
 
     [Fact]
-    public void Una_orden_sin_documentos_muestra_la_imagen_de_sin_imagen()
+    public void Una_orden_sin_documentos_o_sin_su_frente_muestra_la_imagen_de_sin_imagen()
     {
         Abrir("colegio", "100001");
 
@@ -176,5 +179,19 @@ public class AuditoriaTests : Prueba
         Assert.Same(visualizar.spriteNoImage, visualizar._imageFrente.sprite);
         Assert.Same(visualizar.spriteNoImage, visualizar._imageDorso.sprite);
         Assert.False(En<Dropdown>("VisualizarOrden/cboDocumentos").enabled);
+
+        string frente = Path.Combine(System.AppContext.BaseDirectory, "scans", "100002-frente.tif");
+        File.Move(frente, frente + ".aparte");
+        try
+        {
+            Do("call VisualizarOrden.btnBack", "type Auditoria/txtNroOrdenDesde 100002", "type Auditoria/txtNroOrdenHasta 100002", "call Auditoria.btnBuscar_click",
+               "click " + Fila + "/FilaSelected/Edit");
+        }
+        finally
+        {
+            File.Move(frente + ".aparte", frente);
+        }
+        Assert.Same(visualizar.spriteNoImage, visualizar._imageFrente.sprite);
+        Assert.Equal(100, visualizar._imageDorso.sprite.texture.width);
     }
 }

@@ -20,6 +20,8 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 	private int currentFile = 0;
 	private int currentAuditada = -1;
 	private int _currentDocumento = -1;
+	private Texture2D _textureFrente;
+	private Texture2D _textureDorso;
 
 	private bool _setting = false;
 
@@ -104,6 +106,7 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 
 		_imageFrente.sprite = null;
 		_imageDorso.sprite = null;
+		StopAllCoroutines ();
 		StartCoroutine (downloadImageFrente ());
 	}
 
@@ -753,6 +756,7 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 			_imageFrente.sprite = null;
 			_imageDorso.sprite = null;
 
+			StopAllCoroutines ();
 			StartCoroutine (downloadImageFrente ());
 		}
 	}
@@ -834,13 +838,26 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 				yield return null;
 			}
 
+			if (wwwFrente.error != null)
+			{
+				_imageFrente.sprite = spriteNoImage;
+				StartCoroutine (downloadImageDorso());
+				yield break;
+			}
+
 			string fullPath = Application.persistentDataPath + "/" + currentFile.ToString().Trim() + ".tif";
 			File.WriteAllBytes(fullPath, wwwFrente.bytes);
 
 			System.Drawing.Bitmap bit = new System.Drawing.Bitmap(fullPath);
 			bit.Save(Application.persistentDataPath + "/" + currentFile.ToString().Trim() + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);	
+			bit.Dispose();
 
+			if (_textureFrente != null)
+			{
+				Destroy(_textureFrente);
+			}
 			Texture2D texture = new Texture2D(4,4);
+			_textureFrente = texture;
 			byte[] fileData = File.ReadAllBytes(Application.persistentDataPath + "/" + currentFile.ToString().Trim() + ".jpg");
 			texture.LoadImage(fileData);
 			
@@ -910,14 +927,26 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 			{
 				yield return null;
 			}
+
+			if (wwwDorso.error != null)
+			{
+				_imageDorso.sprite = spriteNoImage;
+				yield break;
+			}
 			
 			string fullPathDorso = Application.persistentDataPath + "/" + currentFile.ToString().Trim() + ".tif";
 			File.WriteAllBytes(fullPathDorso, wwwDorso.bytes);
 			
 			System.Drawing.Bitmap bitDorso = new System.Drawing.Bitmap(fullPathDorso);
 			bitDorso.Save(Application.persistentDataPath + "/" + currentFile.ToString().Trim() + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);	
+			bitDorso.Dispose();
 
+			if (_textureDorso != null)
+			{
+				Destroy(_textureDorso);
+			}
 			Texture2D textureDorso = new Texture2D(4,4);
+			_textureDorso = textureDorso;
 			byte[] fileDataDorso = File.ReadAllBytes(Application.persistentDataPath + "/" + currentFile.ToString().Trim() + ".jpg");
 			textureDorso.LoadImage(fileDataDorso);
 			Sprite image2 = Sprite.Create(
