@@ -156,7 +156,7 @@ public class Auditoria : MonoBehaviour, IClearMemory
 				ob.idEstadoTransaccion = 4;
 				break;
 			default:
-				ob.idEstadoTransaccion = this._estadoTransaccionesListResult.estadoTransacciones [cboEstado.value-2].id;
+				ob.idEstadoTransaccion = this._estadoTransaccionesListResult.estadoTransacciones.Find (e => e.descripcionEstadoTransaccion == cboEstado.options [cboEstado.value].text).id;
 				break;
 			}
 

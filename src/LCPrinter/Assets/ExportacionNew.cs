@@ -186,7 +186,7 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
                     _busqueda.idEstadoTransaccion = 4;
                     break;
                 default:
-                    _busqueda.idEstadoTransaccion = _estadoTransaccionesListResult.estadoTransacciones[cboEstado.value - 2].id;
+                    _busqueda.idEstadoTransaccion = _estadoTransaccionesListResult.estadoTransacciones.Find(e => e.descripcionEstadoTransaccion == cboEstado.options[cboEstado.value].text).id;
                     break;
             }
 
@@ -725,18 +725,35 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
             restAccess.POST("/Exportacion/Add", json, exportacionAdd_Ok);
 
         }
+        else
+        {
+            pnlComienzo.SetActive(false);
+            mensajeArchivo.text = "Error al exportar: " + _ordenesListResult.ErrorMessage;
+            pnlFinal.SetActive(true);
+        }
         pnlCaller.SetActive(false);
         pnlActual.SetActive(true);
     }
 
     private void exportacionAdd_Ok(string result)
     {
-        restAccess.POST("/OrdenesSetExported", _jsonOrdenes, setExported_ok);
+        insertedResult _insertedResult = JsonConvert.DeserializeObject<insertedResult>(result);
+        if (_insertedResult.ErrorCode == 0)
+        {
+            restAccess.POST("/OrdenesSetExported", _jsonOrdenes, setExported_ok);
+        }
+        else
+        {
+            pnlComienzo.SetActive(false);
+            mensajeArchivo.text = "Error al exportar: " + _insertedResult.ErrorMessage;
+            pnlFinal.SetActive(true);
+        }
     }
     private void setExported_ok(string result)
     {
+        insertedResult _insertedResult = JsonConvert.DeserializeObject<insertedResult>(result);
         pnlComienzo.SetActive(false);
-        mensajeArchivo.text = "Localice el archivo exportado en el escritorio de su PC. El nombre es: " + _fileName;
+        mensajeArchivo.text = _insertedResult.ErrorCode == 0 ? "Localice el archivo exportado en el escritorio de su PC. El nombre es: " + _fileName : "Error al exportar: " + _insertedResult.ErrorMessage;
         pnlFinal.SetActive(true);
     }
 }

@@ -10,6 +10,6 @@ using System;
 public class detalleExportacion
 {
     public int id { get; set; }
-    private int idExportacion { get; set; }
-    private int idTransaccion { get; set; }
+    public int idExportacion { get; set; }
+    public int idTransaccion { get; set; }
 }
