@@ -744,9 +744,7 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
         }
         else
         {
-            pnlComienzo.SetActive(false);
-            mensajeArchivo.text = "Error al exportar: " + _insertedResult.ErrorMessage;
-            pnlFinal.SetActive(true);
+            setExported_ok(result);
         }
     }
     private void setExported_ok(string result)
