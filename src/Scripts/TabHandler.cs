@@ -24,11 +24,11 @@ public class TabHandler : MonoBehaviour
 		{
 			_currentControl = _childs[0];
 			_eventSystem.SetSelectedGameObject(_currentControl);
-			InputField component = _currentControl.GetComponent<InputField>();
-			if ((bool)component)
+			InputField inputField = _currentControl.GetComponent<InputField>();
+			if (inputField)
 			{
-				component.Select();
-				component.ActivateInputField();
+				inputField.Select();
+				inputField.ActivateInputField();
 			}
 		}
 	}
@@ -42,24 +42,24 @@ public class TabHandler : MonoBehaviour
 			{
 				_currentControl = _currentControl.transform.parent.gameObject;
 			}
-			GameObject gameObject = findNextSibling();
+			GameObject nextControl = findNextSibling();
 			if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
 			{
-				gameObject = findPreviousSibling();
+				nextControl = findPreviousSibling();
 			}
-			if ((bool)gameObject)
+			if (nextControl)
 			{
-				_currentControl = gameObject;
-				if (gameObject.name.StartsWith("uidd"))
+				_currentControl = nextControl;
+				if (nextControl.name.StartsWith("uidd"))
 				{
-					gameObject = gameObject.GetComponent<RectTransform>().Find("InputField").gameObject;
+					nextControl = nextControl.GetComponent<RectTransform>().Find("InputField").gameObject;
 				}
-				_eventSystem.SetSelectedGameObject(gameObject);
-				InputField component = gameObject.GetComponent<InputField>();
-				if ((bool)component)
+				_eventSystem.SetSelectedGameObject(nextControl);
+				InputField inputField = nextControl.GetComponent<InputField>();
+				if (inputField)
 				{
-					component.Select();
-					component.ActivateInputField();
+					inputField.Select();
+					inputField.ActivateInputField();
 				}
 			}
 		}
@@ -83,18 +83,18 @@ public class TabHandler : MonoBehaviour
 
 	private GameObject findPreviousSibling()
 	{
-		int num = _childs.Count - 1;
-		while (num >= 0)
+		int i = _childs.Count - 1;
+		while (i >= 0)
 		{
-			if (_childs[num].name == _currentControl.name)
+			if (_childs[i].name == _currentControl.name)
 			{
-				if (num > 0)
+				if (i > 0)
 				{
-					return _childs[num - 1];
+					return _childs[i - 1];
 				}
 				return _childs[_childs.Count - 1];
 			}
-			num--;
+			i--;
 		}
 		return null;
 	}

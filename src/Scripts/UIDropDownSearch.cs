@@ -47,11 +47,11 @@ public class UIDropDownSearch : MonoBehaviour
 
 	private void Init()
 	{
-		_inputField = base.gameObject.transform.Find("InputField").GetComponent<InputField>();
-		_placeHolder = base.gameObject.transform.Find("InputField/Placeholder").GetComponent<Text>();
-		_scrollView = base.gameObject.transform.Find("ScrollView").GetComponent<RectTransform>();
-		_content = base.gameObject.transform.Find("ScrollView/Viewport/Content").GetComponent<RectTransform>();
-		_scrollbarVertical = base.gameObject.transform.Find("ScrollView/ScrollbarVertical").GetComponent<Scrollbar>();
+		_inputField = transform.Find("InputField").GetComponent<InputField>();
+		_placeHolder = transform.Find("InputField/Placeholder").GetComponent<Text>();
+		_scrollView = transform.Find("ScrollView").GetComponent<RectTransform>();
+		_content = transform.Find("ScrollView/Viewport/Content").GetComponent<RectTransform>();
+		_scrollbarVertical = transform.Find("ScrollView/ScrollbarVertical").GetComponent<Scrollbar>();
 		_inputField.onValueChanged.AddListener(delegate
 		{
 			InputValueChanged();
@@ -157,22 +157,22 @@ public class UIDropDownSearch : MonoBehaviour
 
 	private void AddRow(int i, int id, string codigo, string descripcion)
 	{
-		GameObject gameObject = Object.Instantiate(dropDownOption);
-		gameObject.transform.SetParent(_content);
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-		RectTransform component = gameObject.GetComponent<RectTransform>();
-		component.anchoredPosition = new Vector2(0f, -30 * i);
-		component.offsetMax = new Vector2(0f, component.offsetMax.y);
-		Text component2 = component.Find("Text").GetComponent<Text>();
-		component2.text = descripcion;
+		GameObject row = Object.Instantiate(dropDownOption);
+		row.transform.SetParent(_content);
+		row.transform.localScale = new Vector3(1f, 1f, 1f);
+		RectTransform rt = row.GetComponent<RectTransform>();
+		rt.anchoredPosition = new Vector2(0f, -30 * i);
+		rt.offsetMax = new Vector2(0f, rt.offsetMax.y);
+		Text lblDescripcion = rt.Find("Text").GetComponent<Text>();
+		lblDescripcion.text = descripcion;
 		int index = i;
 		int idReg = id;
-		Button component3 = component.GetComponent<Button>();
-		component3.onClick.AddListener(delegate
+		Button btnOption = rt.GetComponent<Button>();
+		btnOption.onClick.AddListener(delegate
 		{
 			btnOptionSelected(index, idReg);
 		});
-		_rows.Add(gameObject);
+		_rows.Add(row);
 	}
 
 	private void btnOptionSelected(int index, int id)
