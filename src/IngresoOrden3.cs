@@ -227,7 +227,6 @@ public class IngresoOrden3 : MonoBehaviour, IClearMemory
 
             process.Start();
             process.WaitForExit();
-            int exitCode = process.ExitCode;
         }
         catch (Exception ex)
         {

@@ -204,8 +204,6 @@ public class Auditoria : MonoBehaviour, IClearMemory
 
 	public void btnSeleccionarOrden_click (int index)
 	{
-		int estado = _ordenesListResult.ordenes [index].estadoTransaccion.id;
-
 		this._index = index;
 		restAccess.POST ("/Orden/" + _ordenesListResult.ordenes [index].id, null, orden_Ok);
 	}
@@ -267,7 +265,7 @@ public class Auditoria : MonoBehaviour, IClearMemory
 	private void clearAll ()
 	{
 		menuControl mc = GameObject.Find ("MainScreen").GetComponent<menuControl> ();
-		mc._scriptActual = (IClearMemory)this;
+		mc._scriptActual = this;
 
 		txtFechaDesde.text = string.Empty;
 		txtFechaHasta.text = string.Empty;

@@ -307,8 +307,6 @@ public class Exportacion : MonoBehaviour, IClearMemory
 		_ordenesListResult = JsonConvert.DeserializeObject<ordenesListResult> (results);
 		if (_ordenesListResult.ErrorCode == 0 &&
 		    _ordenesListResult.ordenes != null) {
-			int cantOrdenes = _ordenesListResult.ordenes.Count;
-
 
 			string file = Environment.GetFolderPath (Environment.SpecialFolder.Desktop);
 			string narch = "Ordenes" + DateTime.Now.ToString ("ddMM-yyyy-HHmm", CultureInfo.InvariantCulture) + ".csv";

@@ -658,8 +658,6 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
         {
             if (_ordenesListResult.ordenes != null)
             {
-                int cantidadOrdenes = _ordenesListResult.ordenes.Count;
-
                 //save file
                 string folder = Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
                 _fileName = "PREAMB0037." + DateTime.Now.ToString("ddMMyy", CultureInfo.InvariantCulture);

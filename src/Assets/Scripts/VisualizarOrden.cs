@@ -484,7 +484,6 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 
 	private void estadoTransacciones_Ok(string results)
 	{
-		_estadoTransaccionesList = null;
 		_estadoTransaccionesList = new estadoTransaccionesList ();
 
 		_estadoTransaccionesListResult = JsonConvert.DeserializeObject<estadoTransaccionesListResult>(results);

@@ -89,7 +89,6 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
         }
 
 
-        _prestaciones = null;
         _prestaciones = new prestacionesList();
         _rows = new List<GameObject>();
         _rowsDialog = new List<GameObject>();
