@@ -95,8 +95,8 @@ public class IngresoOrden3 : MonoBehaviour, IClearMemory
         NroAutorizacionMeldemex.text = _ordenResult.nroAutorizacionInterno;
 
         Texture2D texture = new Texture2D(1, 1);
-        byte[] sharepicData = Convert.FromBase64String(_ordenResult.codigoBarras);
-        ImageConversion.LoadImage(texture, sharepicData);
+        byte[] codigoBarrasData = Convert.FromBase64String(_ordenResult.codigoBarras);
+        ImageConversion.LoadImage(texture, codigoBarrasData);
 
         codigoBarras.texture = texture;
 

@@ -527,8 +527,8 @@ public class IngresoOrden : MonoBehaviour, IClearMemory
     private void clearAll()
     {
         #region Comienzo tilde menu
-        var mainScreen = GameObject.Find("MainScreen").GetComponent<menuControl>();
-        mainScreen._scriptActual = this;
+        menuControl menuControl = GameObject.Find("MainScreen").GetComponent<menuControl>();
+        menuControl._scriptActual = this;
         #endregion Comienzo tilde menu
         pnlError.SetActive(false);
         _afiliado = new afiliado();

@@ -360,7 +360,7 @@ public class Auditoria : MonoBehaviour, IClearMemory
 
 	private bool validateFields ()
 	{
-		bool hasError = true;
+		bool passed = true;
 
 		if (this.txtFechaDesde.text != string.Empty) {
 			DateTime xDate;
@@ -376,7 +376,7 @@ public class Auditoria : MonoBehaviour, IClearMemory
 
 			if (!xResult) {
 				lblFechaDesde.color = Color.red;
-				hasError = false;
+				passed = false;
 			} else {
 				lblFechaDesde.color = Color.black;
 			}
@@ -396,13 +396,13 @@ public class Auditoria : MonoBehaviour, IClearMemory
 
 			if (!xResult) {
 				lblFechaHasta.color = Color.red;
-				hasError = false;
+				passed = false;
 			} else {
 				lblFechaHasta.color = Color.black;
 			}
 		}
 
-		return hasError;
+		return passed;
 	}
 	#endregion
 	#region RESTAccess_Callbacks

@@ -75,38 +75,38 @@ public class Exportacion : MonoBehaviour, IClearMemory
 				strFechaHasta = "99999999";
 			}
 
-			ordenBusqueda orden = new ordenBusqueda ();
+			ordenBusqueda busqueda = new ordenBusqueda ();
 
-			orden.fechaDesde = strFechaDesde;
-			orden.fechaHasta = strFechaHasta;
+			busqueda.fechaDesde = strFechaDesde;
+			busqueda.fechaHasta = strFechaHasta;
 
 			if (cboEntidad.value == 0) {
-				orden.idEntidad = -1;
+				busqueda.idEntidad = -1;
 			} else {
-				orden.idEntidad = _entidadesListResult.entidades [cboEntidad.value - 1].id;
+				busqueda.idEntidad = _entidadesListResult.entidades [cboEntidad.value - 1].id;
 			}
 
 			if (cboEstado.value == 0) {
-				orden.idEstadoTransaccion = -1;
+				busqueda.idEstadoTransaccion = -1;
 			} else if (cboEstado.value == 1) {
-				orden.idEstadoTransaccion = -2;
+				busqueda.idEstadoTransaccion = -2;
 			} else if (cboEstado.value > 1) {
-				orden.idEstadoTransaccion = _estadoTransaccionesListResult.estadoTransacciones [cboEstado.value - 2].id;
+				busqueda.idEstadoTransaccion = _estadoTransaccionesListResult.estadoTransacciones [cboEstado.value - 2].id;
 			}
 
 			if (cboMedico.value == 0) {
-				orden.idMedicoEfector = -1;
+				busqueda.idMedicoEfector = -1;
 			} else {
-				orden.idMedicoEfector = _medicosEfectoresListResult.medicos [cboMedico.value - 1].id;
+				busqueda.idMedicoEfector = _medicosEfectoresListResult.medicos [cboMedico.value - 1].id;
 			}
 
 			if (cboObraSocial.value == 0) {
-				orden.idObraSocial = -1;
+				busqueda.idObraSocial = -1;
 			} else {
-				orden.idObraSocial = _obrasSocialesListResult.obrasSociales [cboObraSocial.value - 1].id;
+				busqueda.idObraSocial = _obrasSocialesListResult.obrasSociales [cboObraSocial.value - 1].id;
 			}
 
-			string _ordenJson = JsonConvert.SerializeObject (orden);
+			string _ordenJson = JsonConvert.SerializeObject (busqueda);
 			pnlComienzo.SetActive (true);
 			restAccess.POST ("/OrdenesExport", _ordenJson, ordenes_Ok, null);
 		}
@@ -123,8 +123,8 @@ public class Exportacion : MonoBehaviour, IClearMemory
 
 	void clearAll ()
 	{
-		menuControl _menu_control = GameObject.Find ("MainScreen").GetComponent<menuControl> ();
-		_menu_control._scriptActual = this;		
+		menuControl menuControl = GameObject.Find ("MainScreen").GetComponent<menuControl> ();
+		menuControl._scriptActual = this;		
 
 		txtFechaDesde.text = string.Empty;
 		txtFechaHasta.text = string.Empty;
@@ -308,11 +308,11 @@ public class Exportacion : MonoBehaviour, IClearMemory
 		if (_ordenesListResult.ErrorCode == 0 &&
 		    _ordenesListResult.ordenes != null) {
 
-			string file = Environment.GetFolderPath (Environment.SpecialFolder.Desktop);
-			string narch = "Ordenes" + DateTime.Now.ToString ("ddMM-yyyy-HHmm", CultureInfo.InvariantCulture) + ".csv";
+			string folder = Environment.GetFolderPath (Environment.SpecialFolder.Desktop);
+			string fileName = "Ordenes" + DateTime.Now.ToString ("ddMM-yyyy-HHmm", CultureInfo.InvariantCulture) + ".csv";
 
 
-			using (StreamWriter writetext = new StreamWriter (file + "\\" + narch)) {				
+			using (StreamWriter writetext = new StreamWriter (folder + "\\" + fileName)) {				
 				writetext.Write ("Fecha,");
 				writetext.Write ("Hora,");
 				writetext.Write ("CUIT Prestador,");
@@ -363,7 +363,7 @@ public class Exportacion : MonoBehaviour, IClearMemory
 			}
 
 			pnlComienzo.SetActive(false);
-			mensajeArchivo.text = "Localice el archivo exportado en el escritorio de su PC. El nombre es: " + narch;
+			mensajeArchivo.text = "Localice el archivo exportado en el escritorio de su PC. El nombre es: " + fileName;
 			pnlFin.SetActive (true);
 		}
 

@@ -11,7 +11,7 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
 {
     exportacionesResumenListResult _exportacionesResumenListResult;
     exportacionesListResult _exportacionesListResult;
-    ordenesExportListResult _ordenesListResult;
+    ordenesExportListResult _ordenesExportListResult;
     estadoTransaccionesListResult _estadoTransaccionesListResult;
 
     private List<GameObject> _rowsExportacion;
@@ -105,7 +105,7 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
     }
     public void clearMemory()
     {
-        _ordenesListResult = null;
+        _ordenesExportListResult = null;
         _exportacionesListResult = null;
         _exportacionesResumenListResult = null;
         _estadoTransaccionesListResult = null;
@@ -317,8 +317,8 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
 
     private void clearAll()
     {
-        menuControl tmpMenu = GameObject.Find("MainScreen").GetComponent<menuControl>();
-        tmpMenu._scriptActual = this;
+        menuControl menuControl = GameObject.Find("MainScreen").GetComponent<menuControl>();
+        menuControl._scriptActual = this;
 
         txtFechaDesde.text = string.Empty;
         txtFechaHasta.text = string.Empty;
@@ -562,10 +562,10 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
         cboEstado.value = 5;
         cboEstado.RefreshShownValue();
 
-        exportacionBusquedaRequest exportresquest = new exportacionBusquedaRequest();
-        exportresquest.fechaDesde = "";
-        exportresquest.fechaHasta = "";
-        string json = JsonConvert.SerializeObject(exportresquest);
+        exportacionBusquedaRequest exportRequest = new exportacionBusquedaRequest();
+        exportRequest.fechaDesde = "";
+        exportRequest.fechaHasta = "";
+        string json = JsonConvert.SerializeObject(exportRequest);
         restAccess.POST("/Exportaciones", json, exportaciones_Ok);
     }
 
@@ -610,8 +610,8 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
         if (_exportacionesResumenListResult.ErrorCode == 0 && _exportacionesResumenListResult.exportacionesResumen != null)
         {
             var cantidadRows = _exportacionesResumenListResult.exportacionesResumen.Count;
-            RectTransform tmpSize = pnlContainerResumen.GetComponent<RectTransform>();
-            tmpSize.sizeDelta = new Vector2(tmpSize.sizeDelta.x, cantidadRows * 43);
+            RectTransform containerRectTransform = pnlContainerResumen.GetComponent<RectTransform>();
+            containerRectTransform.sizeDelta = new Vector2(containerRectTransform.sizeDelta.x, cantidadRows * 43);
 
             for (int i = 0; i < _exportacionesResumenListResult.exportacionesResumen.Count; i++)
             {
@@ -635,8 +635,8 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
         if (_exportacionesListResult.ErrorCode == 0 && _exportacionesListResult.exportaciones != null)
         {
             var cantidadRows = _exportacionesListResult.exportaciones.Count;
-            RectTransform tmpSize = pnlContainerExportaciones.GetComponent<RectTransform>();
-            tmpSize.sizeDelta = new Vector2(tmpSize.sizeDelta.x, cantidadRows * 190);
+            RectTransform containerRectTransform = pnlContainerExportaciones.GetComponent<RectTransform>();
+            containerRectTransform.sizeDelta = new Vector2(containerRectTransform.sizeDelta.x, cantidadRows * 190);
 
             for (int i = 0; i < _exportacionesListResult.exportaciones.Count; i++)
             {
@@ -653,33 +653,33 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
     }
     private void ordenes_Ok(string results)
     {
-        _ordenesListResult = JsonConvert.DeserializeObject<ordenesExportListResult>(results);
-        if (_ordenesListResult.ErrorCode == 0)
+        _ordenesExportListResult = JsonConvert.DeserializeObject<ordenesExportListResult>(results);
+        if (_ordenesExportListResult.ErrorCode == 0)
         {
-            if (_ordenesListResult.ordenes != null)
+            if (_ordenesExportListResult.ordenes != null)
             {
                 //save file
                 string folder = Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop);
                 _fileName = "PREAMB0037." + DateTime.Now.ToString("ddMMyy", CultureInfo.InvariantCulture);
                 using (StreamWriter sw = new StreamWriter(folder + @"\" + _fileName))
                 {
-                    for (int i = 0; i < _ordenesListResult.ordenes.Count; i++)
+                    for (int i = 0; i < _ordenesExportListResult.ordenes.Count; i++)
                     {
                         string row = "F";
-                        row = row + _ordenesListResult.ordenes[i].entidad.codigoEntidad.PadLeft(7,'0');
-                        row = row + _ordenesListResult.ordenes[i].codigoBarras.Substring(2);
+                        row = row + _ordenesExportListResult.ordenes[i].entidad.codigoEntidad.PadLeft(7,'0');
+                        row = row + _ordenesExportListResult.ordenes[i].codigoBarras.Substring(2);
                         row = row + "1"; //Todavía no entiendo qué es, pero siempre aparece un 1
-                        row = row + _ordenesListResult.ordenes[i].codigoPrestacion.Trim().PadRight(8, ' ');
-                        row = row + _ordenesListResult.ordenes[i].tipoOrden.codigoTipoOrden.Trim();
-                        row = row + _ordenesListResult.ordenes[i].fecha.Substring(2);
-                        row = row + _ordenesListResult.ordenes[i].medicoEfector.numeroMatricula.Trim().PadLeft(7, '0');
-                        row = row + _ordenesListResult.ordenes[i].obraSocial.codigoObraSocial.Trim().PadLeft(4, '0');
+                        row = row + _ordenesExportListResult.ordenes[i].codigoPrestacion.Trim().PadRight(8, ' ');
+                        row = row + _ordenesExportListResult.ordenes[i].tipoOrden.codigoTipoOrden.Trim();
+                        row = row + _ordenesExportListResult.ordenes[i].fecha.Substring(2);
+                        row = row + _ordenesExportListResult.ordenes[i].medicoEfector.numeroMatricula.Trim().PadLeft(7, '0');
+                        row = row + _ordenesExportListResult.ordenes[i].obraSocial.codigoObraSocial.Trim().PadLeft(4, '0');
                         row = row + "100"; //Todavía no entiendo qué es, pero siempre aparece un 100
                         row = row + "100"; //Todavía no entiendo qué es, pero siempre aparece un 100
-                        row = row + _ordenesListResult.ordenes[i].cantidad.ToString().Trim().PadLeft(3, '0');
-                        row = row + Mathf.Round(_ordenesListResult.ordenes[i].arancel * 100).ToString().Trim().PadLeft(11, '0');
+                        row = row + _ordenesExportListResult.ordenes[i].cantidad.ToString().Trim().PadLeft(3, '0');
+                        row = row + Mathf.Round(_ordenesExportListResult.ordenes[i].arancel * 100).ToString().Trim().PadLeft(11, '0');
                         row = row + "          "; //Esto siempre va espacios en blanco
-                        if (_ordenesListResult.ordenes[i].gravado)
+                        if (_ordenesExportListResult.ordenes[i].gravado)
                         {
                             row = row + "S";
                         }
@@ -687,10 +687,10 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
                         {
                             row = row + "N";
                         }
-                        row = row + (_ordenesListResult.ordenes[i].afiliado.credencial.Trim() + _ordenesListResult.ordenes[i].afiliado.nroOrden.Trim()).PadLeft(16, '0');
-                        row = row + _ordenesListResult.ordenes[i].nroAutorizacionInterno.Trim().PadLeft(10, '0');
-                        row = row + _ordenesListResult.ordenes[i].nroPreautorizacion.Trim().PadLeft(15, '0');
-                        row = row + _ordenesListResult.ordenes[i].nroAutorizacionObraSocial.Trim().PadLeft(10, '0');
+                        row = row + (_ordenesExportListResult.ordenes[i].afiliado.credencial.Trim() + _ordenesExportListResult.ordenes[i].afiliado.nroOrden.Trim()).PadLeft(16, '0');
+                        row = row + _ordenesExportListResult.ordenes[i].nroAutorizacionInterno.Trim().PadLeft(10, '0');
+                        row = row + _ordenesExportListResult.ordenes[i].nroPreautorizacion.Trim().PadLeft(15, '0');
+                        row = row + _ordenesExportListResult.ordenes[i].nroAutorizacionObraSocial.Trim().PadLeft(10, '0');
                         sw.WriteLine(row);
                     }
                 }
@@ -726,7 +726,7 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
         else
         {
             pnlComienzo.SetActive(false);
-            mensajeArchivo.text = "Error al exportar: " + _ordenesListResult.ErrorMessage;
+            mensajeArchivo.text = "Error al exportar: " + _ordenesExportListResult.ErrorMessage;
             pnlFinal.SetActive(true);
         }
         pnlCaller.SetActive(false);

@@ -82,8 +82,8 @@ public class Historial : MonoBehaviour
         auditoriaResult _auditoriaResult = JsonConvert.DeserializeObject<auditoriaResult>(results);
 
         var cantidadRows = _auditoriaResult.items.Count;
-        RectTransform tmpSize = pnlContainer.GetComponent<RectTransform>();
-        tmpSize.sizeDelta = new Vector2(tmpSize.sizeDelta.x, cantidadRows * 40);
+        RectTransform containerRectTransform = pnlContainer.GetComponent<RectTransform>();
+        containerRectTransform.sizeDelta = new Vector2(containerRectTransform.sizeDelta.x, cantidadRows * 40);
 
         for (int i = 0; i < _auditoriaResult.items.Count; i++)
         {

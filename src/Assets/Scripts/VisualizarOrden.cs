@@ -948,12 +948,12 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 			_textureDorso = textureDorso;
 			byte[] fileDataDorso = File.ReadAllBytes(Application.persistentDataPath + "/" + currentFile.ToString().Trim() + ".jpg");
 			textureDorso.LoadImage(fileDataDorso);
-			Sprite image2 = Sprite.Create(
+			Sprite imageDorso = Sprite.Create(
 				textureDorso, 
 				new Rect(0.0f, 0.0f, textureDorso.width, textureDorso.height), 
 				new Vector2(0.5f, 0.5f));	
 			
-			_imageDorso.sprite = image2;
+			_imageDorso.sprite = imageDorso;
 		}
 		else
 		{

@@ -166,15 +166,13 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
         for (int i = 0; i < _prestaciones.Count; i++)
         {
             ordenDetail ordenDetail = new ordenDetail();
-            float prom = 0;
-
-            prom = _prestaciones[i].importePrestacion * (_prestaciones[i].porcentajeCoseguro / 100f);
+            float arancel = _prestaciones[i].importePrestacion * (_prestaciones[i].porcentajeCoseguro / 100f);
             if (_tiposTransaccionesListResult.tiposTransacciones[cboTipoTransaccion.value].incremento)
             {
-                prom *= (1f + (_prestaciones[i].porcentajeIncremento / 100f));
+                arancel *= (1f + (_prestaciones[i].porcentajeIncremento / 100f));
             }
 
-            ordenDetail.arancel = prom;
+            ordenDetail.arancel = arancel;
 
             ordenDetail.cantidad = 1;
             ordenDetail.idPrestacion = _prestaciones[i].id;
@@ -342,13 +340,13 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
         rt.anchoredPosition = new Vector2(0, -40 * (i));
         rt.offsetMax = new Vector2(0, rt.offsetMax.y);
 
-        Text desc;
-        desc = rt.transform.Find("Codigo").GetComponent<Text>();
-        desc.text = codigo;
+        Text lblCodigo;
+        lblCodigo = rt.transform.Find("Codigo").GetComponent<Text>();
+        lblCodigo.text = codigo;
 
-        Text coddesc;
-        coddesc = rt.transform.Find("Descripcion").GetComponent<Text>();
-        coddesc.text = descripcion;
+        Text lblDescripcion;
+        lblDescripcion = rt.transform.Find("Descripcion").GetComponent<Text>();
+        lblDescripcion.text = descripcion;
 
         int index = i;
         Button select;
@@ -367,23 +365,21 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
         containerRectTransform = pnlContainerPrestaciones.GetComponent<RectTransform>();
         containerRectTransform.sizeDelta = new Vector2(containerRectTransform.sizeDelta.x, cantidad * 40);
 
-        float tot = 0;
+        float total = 0;
         for (int i = 0; i < _prestaciones.Count; i++)
         {
-            float prom = 0;
-
-            prom = _prestaciones[i].importePrestacion * (_prestaciones[i].porcentajeCoseguro / 100f);
+            float arancel = _prestaciones[i].importePrestacion * (_prestaciones[i].porcentajeCoseguro / 100f);
             if (_tiposTransaccionesListResult.tiposTransacciones[cboTipoTransaccion.value].incremento)
             {
-                prom *= (1f + (_prestaciones[i].porcentajeIncremento / 100f));
+                arancel *= (1f + (_prestaciones[i].porcentajeIncremento / 100f));
             }
 
-            tot += prom;
-            string desc = prom.ToString("0.00");
+            total += arancel;
+            string precio = arancel.ToString("0.00");
 
-            AddRow(i, (_prestaciones[i].codigoPrestacion + "          ").Substring(0, 10) + " " + _prestaciones[i].descripcionPrestacion, desc);
+            AddRow(i, (_prestaciones[i].codigoPrestacion + "          ").Substring(0, 10) + " " + _prestaciones[i].descripcionPrestacion, precio);
         }
-        txtTotal.text = tot.ToString("0.00");
+        txtTotal.text = total.ToString("0.00");
 
     }
     private void tiposTransacciones_Ok(string results)
