@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 10 and 11: Auditoría and the order review.
+// Auditoría and the order review.
 public class AuditoriaTests : Prueba
 {
     const string Fila = "Auditoria/pnlContainer/row(Clone)";

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 1 to 4: log in, menu and log out, escaneo, tab order.
+// Log in, menu and log out, escaneo, tab order.
 public class AutenticacionTests : Prueba
 {
     [Theory]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 12 and 13: the PREAMB0037 export and the CSV.
+// The PREAMB0037 export and the CSV.
 public class ExportacionTests : Prueba
 {
     const string Cabecera = "ExportacionNew/pnlDatosExportacion/containerDatosExportacion/";

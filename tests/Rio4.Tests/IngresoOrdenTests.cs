@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5 to 9: the afiliado, the search drop-downs, the prestaciones, the authorized and the rejected order.
+// The afiliado, the search drop-downs, the prestaciones, the authorized and the rejected order.
 public class IngresoOrdenTests : Prueba
 {
     const string Doc = "IngresoOrden/pnlIdentificacionTipoNroDocumento/";
