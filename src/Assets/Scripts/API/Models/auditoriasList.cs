@@ -1,5 +1,5 @@
 /*
- *	Filepath: Assets/Scripts/API/Models/auditoriaslist.cs 
+ *	Filepath: Assets/Scripts/API/Models/auditoriasList.cs 
  *	Generator: nJsonCSharpGen
  *	Version: 1.0.5
  */
