@@ -63,6 +63,7 @@ public class AutenticacionTests : Prueba
         Do("click menuPanel/mnuFull/logout");
         Assert.True(Visible("Login"));
         Assert.False(Visible("IngresoOrden"));
+        Assert.False(Scene.Get<Authentication>().isSupervisor());
 
         Ingresar("colegio");
         Do("click menuPanel/mnuColegio/exportacion");

@@ -39,7 +39,7 @@ public class Authentication : MonoBehaviour
 	void Update ()
 	{
 		if (_isInCurrentPanel) {
-			if (Input.GetKey (KeyCode.KeypadEnter) || Input.GetKey (KeyCode.Return)) {
+			if (Input.GetKeyDown (KeyCode.KeypadEnter) || Input.GetKeyDown (KeyCode.Return)) {
 				btnIngresar_click ();
 			}
 		}
@@ -75,6 +75,8 @@ public class Authentication : MonoBehaviour
 		_isColegio = false;
 		_isMedico = false;
 		_isEntidad = false;
+		_isSupervisor = false;
+		_nombre = string.Empty;
 		_isInCurrentPanel = true;
 		_authenticationResult = null;
 
