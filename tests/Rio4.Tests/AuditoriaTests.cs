@@ -8,7 +8,7 @@ using Xunit;
 public class AuditoriaTests : Prueba
 {
     const string Fila = "Auditoria/pnlContainer/row(Clone)";
-    const string Orden = "{\"idEntidad\":1,\"idMedicoPrescriptor\":-1,\"idMedicoEfector\":1,\"afiliado\":{\"id\":1,\"provincia\":{\"id\":3},\"tipoDocumento\":{\"id\":1},\"numeroDocumento\":\"20111222\",\"obraSocial\":{\"id\":1},\"planObraSocial\":{\"id\":1},\"apellido\":\"GARCIA\",\"nombre\":\"ANA\",\"credencial\":\"1001\",\"nroOrden\":\"01\",\"fechaNacimiento\":\"1980-05-10\",\"vigenciaDesde\":\"2024-01-01\",\"vigenciaHasta\":\"2030-12-31\"},\"idTipoTransaccion\":1,\"idTipoOrden\":6,\"gravada\":\"N\",\"ordenDetail\":[{\"nroItem\":1,\"idPrestacion\":1,\"cantidad\":1,\"arancel\":300}]}";
+    public const string Orden = "{\"idEntidad\":1,\"idMedicoPrescriptor\":-1,\"idMedicoEfector\":1,\"afiliado\":{\"id\":1,\"provincia\":{\"id\":3},\"tipoDocumento\":{\"id\":1},\"numeroDocumento\":\"20111222\",\"obraSocial\":{\"id\":1},\"planObraSocial\":{\"id\":1},\"apellido\":\"GARCIA\",\"nombre\":\"ANA\",\"credencial\":\"1001\",\"nroOrden\":\"01\",\"fechaNacimiento\":\"1980-05-10\",\"vigenciaDesde\":\"2024-01-01\",\"vigenciaHasta\":\"2030-12-31\"},\"idTipoTransaccion\":1,\"idTipoOrden\":6,\"gravada\":\"N\",\"ordenDetail\":[{\"nroItem\":1,\"idPrestacion\":1,\"cantidad\":1,\"arancel\":300}]}";
 
     static int Filas()
     {

@@ -46,6 +46,11 @@ public class ExportacionTests : Prueba
         Assert.Equal("0", Texto(Cabecera + "txtCantidad"));
         Assert.Null(Player.Find(Resumen));
 
+        Servicio("/Autorizacion", AuditoriaTests.Orden.Replace("\"arancel\":300", "\"arancel\":300000.03"));
+        Servicio("/Orden/Update", "{\"id\":3,\"idEstado\":3}");
+        Do("call ExportacionNew.btnBuscar_click", "call ExportacionNew.btnExportar_click");
+        Assert.Equal("00030000003", File.ReadAllLines(Escritorio(archivo))[0].Substring(56, 11));
+
         Do("call ExportacionNew.btnBack_click");
         Assert.True(Visible("Inicio"));
         Assert.False(Visible("ExportacionNew"));
@@ -86,6 +91,7 @@ public class ExportacionTests : Prueba
     [Fact]
     public void El_CSV_lista_las_ordenes_con_y_sin_prescriptor()
     {
+        Servicio("/Autorizacion", AuditoriaTests.Orden.Replace("\"id\":1,\"provincia", "\"id\":0,\"provincia").Replace("\"ANA\"", "\"ANA, \\\"NANI\\\"\""));
         Do("call Exportacion.EnterForm");
         Assert.True(Visible("Exportacion"));
         Assert.Equal(new[] { "TODOS", "GOMEZ, LAURA", "PEREZ, JUAN", "SOSA, MARTA" }, Scene.Get<Exportacion>().cboMedico.options.Select(o => o.text));
@@ -96,7 +102,8 @@ public class ExportacionTests : Prueba
         string mensaje = Texto("Exportacion/pnlFin/mensajeArchivo");
         string[] lineas = File.ReadAllLines(Escritorio(mensaje.Substring(mensaje.LastIndexOf(' ') + 1)));
         Assert.StartsWith("Fecha,Hora,CUIT Prestador,", lineas[0]);
-        Assert.Equal(4, lineas.Length);
+        Assert.Equal(5, lineas.Length);
+        Assert.Contains(lineas, l => l.Contains(",GARCIA,\"ANA, \"\"NANI\"\"\",DNI,"));
         Assert.Contains("20261201,0930,30-71234567-1,CLINICA SAN MARTIN,GARCIA,ANA,DNI,20111222,OSEP,GENERAL,100001,70000001,GOMEZ,LAURA,12345,,,,AUDITADA", lineas);
         Assert.Contains("20261203,1115,30-71234567-1,CLINICA SAN MARTIN,LOPEZ,CARLOS,DNI,25333444,SWISS MEDICAL,SMG20,100002,70000002,PEREZ,JUAN,23456,GOMEZ,LAURA,12345,PENDIENTE CON IMAGEN", lineas);
 

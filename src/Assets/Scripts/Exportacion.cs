@@ -337,37 +337,49 @@ public class Exportacion : MonoBehaviour, IClearMemory
 					writetext.Write (_ordenesListResult.ordenes [i].fecha + ",");
 					writetext.Write (_ordenesListResult.ordenes [i].hora + ",");
 					writetext.Write (_ordenesListResult.ordenes [i].entidad.cuit + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].entidad.razonSocial + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].afiliado.apellido + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].afiliado.nombre + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].afiliado.tipoDocumento.descripcionTipoDocumento + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].entidad.razonSocial) + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].afiliado.apellido) + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].afiliado.nombre) + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].afiliado.tipoDocumento.descripcionTipoDocumento) + ",");
 					writetext.Write (_ordenesListResult.ordenes [i].afiliado.numeroDocumento + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].afiliado.obraSocial.nombre + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].afiliado.planObraSocial.nombrePlan + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].afiliado.obraSocial.nombre) + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].afiliado.planObraSocial.nombrePlan) + ",");
 					writetext.Write (_ordenesListResult.ordenes [i].nroAutorizacionInterno + ",");
 					writetext.Write (_ordenesListResult.ordenes [i].nroAutorizacionObraSocial + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].medicoEfector.apellido + ",");
-					writetext.Write (_ordenesListResult.ordenes [i].medicoEfector.nombre + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].medicoEfector.apellido) + ",");
+					writetext.Write (csvField (_ordenesListResult.ordenes [i].medicoEfector.nombre) + ",");
 					writetext.Write (_ordenesListResult.ordenes [i].medicoEfector.numeroMatricula + ",");
 					if (_ordenesListResult.ordenes [i].medicoPrescriptor != null) {
-						writetext.Write (_ordenesListResult.ordenes [i].medicoPrescriptor.apellido + ",");
-						writetext.Write (_ordenesListResult.ordenes [i].medicoPrescriptor.nombre + ",");
+						writetext.Write (csvField (_ordenesListResult.ordenes [i].medicoPrescriptor.apellido) + ",");
+						writetext.Write (csvField (_ordenesListResult.ordenes [i].medicoPrescriptor.nombre) + ",");
 						writetext.Write (_ordenesListResult.ordenes [i].medicoPrescriptor.numeroMatricula + ",");
 					} else {
 						writetext.Write (",");
 						writetext.Write (",");
 						writetext.Write (",");
 					}
-					writetext.WriteLine (_ordenesListResult.ordenes [i].estadoTransaccion.descripcionEstadoTransaccion);
+					writetext.WriteLine (csvField (_ordenesListResult.ordenes [i].estadoTransaccion.descripcionEstadoTransaccion));
 				}
 			}
 
 			pnlComienzo.SetActive(false);
 			mensajeArchivo.text = "Localice el archivo exportado en el escritorio de su PC. El nombre es: " + fileName;
 			pnlFin.SetActive (true);
+		} else {
+			pnlComienzo.SetActive (false);
+			mensajeArchivo.text = "Error al exportar: " + _ordenesListResult.ErrorMessage;
+			pnlFin.SetActive (true);
 		}
 
 		pnlCaller.SetActive (false);
 		pnlActual.SetActive (true);
+	}
+
+	static string csvField (string valor)
+	{
+		if (valor == null || valor.IndexOfAny (new char[] { ',', '"', '\r', '\n' }) == -1) {
+			return valor;
+		}
+		return "\"" + valor.Replace ("\"", "\"\"") + "\"";
 	}
 }

@@ -677,7 +677,7 @@ public class ExportacionNew : MonoBehaviour, IClearMemory
                         row = row + "100"; //Todavía no entiendo qué es, pero siempre aparece un 100
                         row = row + "100"; //Todavía no entiendo qué es, pero siempre aparece un 100
                         row = row + _ordenesExportListResult.ordenes[i].cantidad.ToString().Trim().PadLeft(3, '0');
-                        row = row + Mathf.Round(_ordenesExportListResult.ordenes[i].arancel * 100).ToString().Trim().PadLeft(11, '0');
+                        row = row + Math.Round(_ordenesExportListResult.ordenes[i].arancel * 100d).ToString("0").Trim().PadLeft(11, '0');
                         row = row + "          "; //Esto siempre va espacios en blanco
                         if (_ordenesExportListResult.ordenes[i].gravado)
                         {
