@@ -227,10 +227,12 @@ public class IngresoOrden3 : MonoBehaviour, IClearMemory
 
             process.Start();
             process.WaitForExit();
+            _printed = process.ExitCode == 0;
         }
         catch (Exception ex)
         {
             print(ex);
+            _printed = false;
         }
     }
 
@@ -371,7 +373,7 @@ public class IngresoOrden3 : MonoBehaviour, IClearMemory
 
         if (File.Exists(Application.dataPath + @"\..\orden.print"))
         {
-            string command = @"/c " + Application.dataPath + @"\..\" + "printOrder.exe";
+            string command = @"/c """"" + Application.dataPath + @"\..\" + "printOrder.exe" + @"""""";
             runProcess(command);
         }
     }
@@ -384,7 +386,7 @@ public class IngresoOrden3 : MonoBehaviour, IClearMemory
 
         if (File.Exists(Application.dataPath + @"\..\orden.print"))
         {
-            string command = @"/c " + Application.dataPath + @"\..\" + "printCode.exe";
+            string command = @"/c """"" + Application.dataPath + @"\..\" + "printCode.exe" + @"""""";
             runProcess(command);
         }
     }

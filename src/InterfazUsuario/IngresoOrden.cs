@@ -226,6 +226,10 @@ public class IngresoOrden : MonoBehaviour, IClearMemory
 
     public void BuscarTipoNroDocumento_click()
     {
+        if (_tiposDocumentosListResult == null || _tiposDocumentosListResult.tiposDocumentos == null || _tiposDocumentosListResult.tiposDocumentos.Count == 0)
+        {
+            return;
+        }
         string tipoDocumento = _tiposDocumentosListResult.tiposDocumentos[cboTipoDocumentoTipoNroDocumento.value].id.ToString().Trim();
         string numeroDocumento = txtDocumentoTipoNroDocumento.text.Trim();
 
@@ -918,6 +922,11 @@ public class IngresoOrden : MonoBehaviour, IClearMemory
                 pnlSombra.SetActive(true);
                 pnlMenuDisabled.SetActive(true);
             }
+        }
+        else
+        {
+            txtError.text = "Error al buscar el afiliado: " + _afiliadoResult.ErrorMessage;
+            pnlError.SetActive(true);
         }
     }
 

@@ -179,6 +179,7 @@ public class UIDropDownSearch : MonoBehaviour
 	{
 		_notupdate = true;
 		_inputField.text = _dropDownListResult.opciones[index].descripcion;
+		_notupdate = false;
 		_selectedId = _dropDownListResult.opciones[index].id;
 		_selectedDescription = _dropDownListResult.opciones[index].descripcion;
 		_isColapsed = true;

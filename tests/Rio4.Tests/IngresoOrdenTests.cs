@@ -70,6 +70,8 @@ public class IngresoOrdenTests : Prueba
         Assert.Equal(new[] { "700.00", "EXENTO" }, impresa.Skip(32));
 
         Do("call IngresoOrden3.NuevaOrden_click");
+        Assert.True(Visible("IngresoOrden3/pnlAtencion"));
+        Do("call IngresoOrden3.btnNuevaAtencion");
         Assert.True(Visible("IngresoOrden"));
         Do("click menuPanel/mnuFull/auditoria", "call Auditoria.btnBuscar_click");
         Assert.Equal(numero, Texto("Auditoria/pnlContainer/row(Clone)[0]/NroAutorizacion"));
@@ -143,6 +145,10 @@ public class IngresoOrdenTests : Prueba
         Assert.Equal("/PlanesObrasSociales/ObraSocial/155", Scene.Get<IngresoOrden>().uiddPlanTipoNroDocumento.serviceURI);
         Elegir(Doc + "uiddPlanTipoNroDocumento", "310");
         Assert.Equal(6, Scene.Get<IngresoOrden>().uiddPlanTipoNroDocumento.getId());
+
+        Elegir(Doc + "uiddObraSocialTipoNroDocumento", "OSEP");
+        Do("type " + Doc + "uiddObraSocialTipoNroDocumento/InputField swiss");
+        Assert.Equal("SWISS MEDICAL", Texto(contenido + "dropDownOption(Clone)/Text"));
     }
 
     [Fact]
@@ -204,6 +210,12 @@ public class IngresoOrdenTests : Prueba
         Assert.Equal("Debe cargar al menos una prestación", Error());
 
         Prestacion("420101", 1);
+        RESTAccess rest = Scene.MainScreen.GetComponent<RESTAccess>();
+        string servicio = rest.WebServiceURL;
+        rest.WebServiceURL = servicio + "/Ninguno";
+        Do("call IngresoOrden2.btnAutorizar_click");
+        rest.WebServiceURL = servicio;
+        Assert.StartsWith("Error al autorizar: ", Error());
         Do("call IngresoOrden2.btnAutorizar_click");
         Assert.Equal("GRAVADO", Texto("IngresoOrden3/IVA"));
     }

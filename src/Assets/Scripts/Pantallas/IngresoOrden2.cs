@@ -439,6 +439,8 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
     private void autorizacion_error(string results)
     {
         Debug.Log(results);
+        txtError.text = "Error al autorizar: " + results;
+        pnlError.SetActive(true);
         return;
     }
 
@@ -461,6 +463,11 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
                 pnlNext.pnlCaller = pnlActual;
                 pnlNext.EnterForm(false);
             }
+        }
+        else
+        {
+            txtError.text = "Error al autorizar: " + _ordenResult.ErrorMessage;
+            pnlError.SetActive(true);
         }
 
         if (_ordenResult.id != -1)
