@@ -458,7 +458,10 @@ public class VisualizarOrden : MonoBehaviour, IClearMemory
 			pnlInfo.gameObject.SetActive(false);	
 		}
 
-		LCPrinter.Print.PrintTexture(_imageFrente.sprite.texture.EncodeToPNG(), 1, null);
+		if (_imageFrente.sprite != null)
+		{
+			LCPrinter.Print.PrintTexture(_imageFrente.sprite.texture.EncodeToPNG(), 1, null);
+		}
 	}
 
 	public void btnReimprimirOriginal()
