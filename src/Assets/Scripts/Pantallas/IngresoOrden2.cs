@@ -466,8 +466,7 @@ public class IngresoOrden2 : MonoBehaviour, IClearMemory
         }
         else
         {
-            txtError.text = "Error al autorizar: " + _ordenResult.ErrorMessage;
-            pnlError.SetActive(true);
+            autorizacion_error(_ordenResult.ErrorMessage);
         }
 
         if (_ordenResult.id != -1)
